@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class InputManager : MonoBehaviour 
+{
+	void Start() {
+	}
+	
+	void Update() {
+	}
+	
+}
