@@ -33,6 +33,7 @@ public class DifficultySetting {
     settings.VillagersPerVillageCount = this.VillagerPerVillageCount;
     settings.GraveyardCount = this.GraveyardCount;
     settings.GraveyardFirstWaveDelay = this.GraveyardFirstWaveDelay;
+    settings.GraveyardFirstWaveDelayAdditionalOffset = this.GraveyardFirstWaveDelayAdditionalOffset;
     settings.DelayBetweenZombieWaves = this.DelayBetweenZombieWaves;
     settings.ZombiesPerWave = this.ZombiesPerWave;
     settings.FirstAsteroidSpawnTime = this.FirstAsteroidSpawnTime;

@@ -39,6 +39,8 @@ public class EarthControl : MonoBehaviour {
 		leap = new Controller();
 		listener = new LeapListener();
 		leap.AddListener(listener);
+		leap.EnableGesture(Gesture.GestureType.TYPESWIPE);
+		leap.EnableGesture(Gesture.GestureType.TYPESCREENTAP);
 
 		listener.swipeEventHandler += new LeapSwipeGestureEventHandler(receiveSwipeEvent);
 		listener.screenTapEventHandler += new LeapScreenTapGestureEventHandler(receiveScreenTabEvent);

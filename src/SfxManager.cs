@@ -187,7 +187,7 @@ public class SfxManager : MonoBehaviour {
 	}
 
 	public void PlaySound(AudioClip audioClip, float volume = 1f, Vector3? position = null) {
-		if (audioClip == null) {
+		if (audioClip == null || Muted) {
 			return;
 		}
 
