@@ -24,7 +24,10 @@ public static class Host {
 		Engine.Step();
 	}
 
-	/// <summary>Runs one command; false for quit.</summary>
+	/// <summary>
+	/// Runs one command; false for quit. Key and mouse commands run one frame; hand commands set
+	/// what the device sees from the next frame on.
+	/// </summary>
 	public static bool Execute(string line) {
 		var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) {
@@ -60,26 +63,26 @@ public static class Host {
 			case "finger":
 				var velocity = words.Length > 7 ? new Vector(number(5), number(6), number(7)) : new Vector();
 				Device.SetPointable(id(1), new Vector(number(2), number(3), number(4)), velocity);
-				break;
+				return true;
 			case "lift":
 				if (words.Length > 1) {
 					Device.RemovePointable(id(1));
 				} else {
 					Device.RemoveAllPointables();
 				}
-				break;
+				return true;
 			case "circle":
 				Device.Circle(id(1), number(2), number(3), number(4), words[5] == "cw");
-				break;
+				return true;
 			case "swipe":
 				Device.Swipe(id(1), number(2));
-				break;
+				return true;
 			case "screentap":
 				Device.ScreenTap(id(1));
-				break;
+				return true;
 			case "keytap":
 				Device.KeyTap(id(1));
-				break;
+				return true;
 			case "show":
 				Show();
 				return true;
@@ -98,11 +101,13 @@ public static class Host {
 			Console.WriteLine("  " + draw);
 		}
 		var camera = Camera.main;
+		Console.WriteLine("  camera field of view {0:F0}", camera.fieldOfView);
 		foreach (var gameObject in Engine.GameObjects.Where(o => o.activeInHierarchy)) {
 			var renderer = gameObject.GetComponent<Renderer>();
 			if (renderer != null && renderer.enabled && camera != null) {
 				var point = camera.WorldToScreenPoint(gameObject.transform.position);
-				Console.WriteLine("  object {0} at ({1:F0}, {2:F0}) depth {3:F1}", gameObject.name, point.x, point.y, point.z);
+				Console.WriteLine("  object {0} at ({1:F0}, {2:F0}) depth {3:F1}, world {4}, turned {5}", gameObject.name, point.x, point.y, point.z,
+					gameObject.transform.position, gameObject.transform.eulerAngles);
 			}
 			foreach (AudioSource source in gameObject.GetComponents(typeof(AudioSource))) {
 				Console.WriteLine("  audio {0}: {1}, {2}{3}", gameObject.name, source.clip == null ? "no clip" : source.clip.name,

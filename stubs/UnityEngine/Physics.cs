@@ -139,10 +139,8 @@ namespace UnityEngine {
 						messages.Add(() => Trigger(pair.Item1, pair.Item2, message));
 						messages.Add(() => Trigger(pair.Item2, pair.Item1, message));
 					} else if (entered) {
-						var a = BodyObject(colliders[i]);
-						var b = BodyObject(colliders[j]);
-						messages.Add(() => Engine.SendToObject(a, "OnCollisionEnter", new Collision { gameObject = b, collider = pair.Item2 }));
-						messages.Add(() => Engine.SendToObject(b, "OnCollisionEnter", new Collision { gameObject = a, collider = pair.Item1 }));
+						messages.Add(() => Collide(pair.Item1, pair.Item2));
+						messages.Add(() => Collide(pair.Item2, pair.Item1));
 					}
 				}
 			}
@@ -157,8 +155,19 @@ namespace UnityEngine {
 			return body != null ? body.gameObject : collider.gameObject;
 		}
 
+		/// <summary>A collider switched off by an earlier message of this frame takes no more contacts.</summary>
+		private static bool Live(Collider self, Collider other) {
+			return !self.destroyed && !other.destroyed && self.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy;
+		}
+
+		private static void Collide(Collider self, Collider other) {
+			if (Live(self, other)) {
+				Engine.SendToObject(BodyObject(self), "OnCollisionEnter", new Collision { gameObject = BodyObject(other), collider = other });
+			}
+		}
+
 		private static void Trigger(Collider self, Collider other, string message) {
-			if (self.destroyed || other.destroyed) {
+			if (!Live(self, other)) {
 				return;
 			}
 			Engine.SendToObject(self.gameObject, message, other);
