@@ -29,6 +29,7 @@ public static class Play {
 		}
 		Device.RemoveAllPointables();
 		UnityEngine.Random.InitState(1);
+		Time.timeScale = 1;
 		if (tune != null) {
 			Engine.LoadLevel("MainMenu");
 			tune(Settings.Instance);

@@ -193,9 +193,10 @@ namespace UnityEngine {
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 
 		/// <summary>A float from min to max, both included.</summary>
-		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
+		public static float Range(float min, float max) { return min + value * (max - min); }
 
-		public static float value { get { return (float)generator.NextDouble(); } }
+		/// <summary>A float from 0 to 1, both included.</summary>
+		public static float value { get { return (float)(generator.Next() / (double)(int.MaxValue - 1)); } }
 
 		public static Vector2 insideUnitCircle {
 			get {

@@ -117,18 +117,15 @@ namespace UnityEngine {
 		public string text = "";
 	}
 
-	public class ParticleSystem : Component {
-		private float startedAt = -1;
+	public class ParticleSystem : Behaviour {
+		private float startedAt;
 
 		public float duration = 1;
 
-		/// <summary>True for the system's duration after it was first asked.</summary>
-		public bool IsAlive() {
-			if (startedAt < 0) {
-				startedAt = Time.time;
-			}
-			return Time.time - startedAt < duration;
-		}
+		private void OnEnable() { startedAt = Time.time; }
+
+		/// <summary>True for the system's duration after its object became active.</summary>
+		public bool IsAlive() { return Time.time - startedAt < duration; }
 	}
 
 	public class Texture : Object {
