@@ -22,7 +22,10 @@ public static class Play {
 
 	public static Game Game { get { return global::Game.Instance; } }
 
-	/// <summary>Loads the scene; tune, if given, changes the Settings first, as a preset would.</summary>
+	/// <summary>
+	/// Loads the scene and runs one frame with no hand in view, so every finger set later is new to
+	/// the device; tune, if given, changes the Settings first, as a preset would.
+	/// </summary>
 	public static void Load(string scene, Action<Settings> tune = null) {
 		if (Settings.Instance != null) {
 			UnityEngine.Object.DestroyImmediate(Settings.Instance.gameObject);
@@ -35,6 +38,7 @@ public static class Play {
 			tune(Settings.Instance);
 		}
 		Engine.LoadLevel(scene);
+		Host.Frame();
 		Printed.Clear();
 	}
 
