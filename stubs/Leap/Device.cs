@@ -69,19 +69,8 @@ namespace Leap {
 		}
 
 		public void EnableGesture(Gesture.GestureType type) {
-			this.EnableGesture(type, true);
-		}
-
-		public void EnableGesture(Gesture.GestureType type, bool enable) {
 			lock (this.sync) {
-				if (enable) this.enabled.Add(type);
-				else this.enabled.Remove(type);
-			}
-		}
-
-		public bool IsGestureEnabled(Gesture.GestureType type) {
-			lock (this.sync) {
-				return this.enabled.Contains(type);
+				this.enabled.Add(type);
 			}
 		}
 
@@ -141,16 +130,6 @@ namespace Leap {
 			}
 		}
 
-		// Forgets pointables, queued gestures, controllers and the frame count.
-		public static void Reset() {
-			lock (sync) {
-				pointables.Clear();
-				queued.Clear();
-				controllers.Clear();
-				frameId = 0;
-			}
-		}
-
 		// Makes the next frame from the current pointables (by id) and queued gestures, then hands
 		// each live controller its own copy holding only the gestures it enabled.
 		public static Frame Tick() {
@@ -168,29 +147,29 @@ namespace Leap {
 			return frame;
 		}
 
-		// Gesture helpers: each builds a gesture on the pointable with pointableId (default: id),
+		// Gesture helpers: each builds a gesture on the pointable with that id (or a new one there),
 		// queues it for the next frame and returns it.
-		public static Gesture Circle(int id, float progress, float radius, float seconds, bool clockwise, int pointableId = -1) {
-			Pointable p = PointableFor(id, pointableId);
+		public static Gesture Circle(int id, float progress, float radius, float seconds, bool clockwise) {
+			Pointable p = PointableFor(id);
 			Vector normal = clockwise ? p.Direction : p.Direction * -1;
 			return Queue(new Gesture(id, Gesture.GestureType.TYPECIRCLE, Gesture.GestureState.STATEUPDATE, p, seconds,
 				progress, radius, normal, p.TipPosition, p.Direction));
 		}
 
-		public static Gesture Swipe(int id, float speed, int pointableId = -1) {
-			Pointable p = PointableFor(id, pointableId);
+		public static Gesture Swipe(int id, float speed) {
+			Pointable p = PointableFor(id);
 			return Queue(new Gesture(id, Gesture.GestureType.TYPESWIPE, Gesture.GestureState.STATESTART, p,
 				position: p.TipPosition, direction: new Vector(1, 0, 0), speed: speed));
 		}
 
-		public static Gesture ScreenTap(int id, int pointableId = -1) {
-			Pointable p = PointableFor(id, pointableId);
+		public static Gesture ScreenTap(int id) {
+			Pointable p = PointableFor(id);
 			return Queue(new Gesture(id, Gesture.GestureType.TYPESCREENTAP, Gesture.GestureState.STATESTOP, p,
 				position: p.TipPosition, direction: p.Direction));
 		}
 
-		public static Gesture KeyTap(int id, int pointableId = -1) {
-			Pointable p = PointableFor(id, pointableId);
+		public static Gesture KeyTap(int id) {
+			Pointable p = PointableFor(id);
 			return Queue(new Gesture(id, Gesture.GestureType.TYPEKEYTAP, Gesture.GestureState.STATESTOP, p,
 				position: p.TipPosition, direction: p.Direction));
 		}
@@ -200,13 +179,12 @@ namespace Leap {
 			return gesture;
 		}
 
-		private static Pointable PointableFor(int id, int pointableId) {
-			int key = pointableId < 0 ? id : pointableId;
+		private static Pointable PointableFor(int id) {
 			lock (sync) {
 				Pointable p;
-				if (pointables.TryGetValue(key, out p)) return p;
+				if (pointables.TryGetValue(id, out p)) return p;
 			}
-			return new Pointable(key, Vector.Zero, Vector.Zero, new Vector(0, 0, -1));
+			return new Pointable(id, Vector.Zero, Vector.Zero, new Vector(0, 0, -1));
 		}
 	}
 }

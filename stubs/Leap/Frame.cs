@@ -38,10 +38,6 @@ namespace Leap {
 			get { return this.items.Count == 0; }
 		}
 
-		public Pointable this[int index] {
-			get { return this.items[index]; }
-		}
-
 		// The pointable with the smallest tip x; an invalid pointable when the list is empty.
 		public Pointable Leftmost {
 			get {

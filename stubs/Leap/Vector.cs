@@ -25,13 +25,6 @@ namespace Leap {
 			get { return (float)Math.Sqrt(this.x * this.x + this.y * this.y + this.z * this.z); }
 		}
 
-		public Vector Normalized {
-			get {
-				float m = this.Magnitude;
-				return m == 0 ? Zero : new Vector(this.x / m, this.y / m, this.z / m);
-			}
-		}
-
 		public float DistanceTo(Vector other) {
 			return (this - other).Magnitude;
 		}
@@ -42,10 +35,6 @@ namespace Leap {
 			if (m == 0) return 0;
 			double cos = (this.x * other.x + this.y * other.y + this.z * other.z) / m;
 			return (float)Math.Acos(Math.Max(-1.0, Math.Min(1.0, cos)));
-		}
-
-		public static Vector operator +(Vector a, Vector b) {
-			return new Vector(a.x + b.x, a.y + b.y, a.z + b.z);
 		}
 
 		public static Vector operator -(Vector a, Vector b) {

@@ -257,8 +257,6 @@ namespace UnityEngine {
 			return coroutine;
 		}
 
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
 		/// <summary>
 		/// Copies the fields the engine would serialize: public ones and [SerializeField] ones.
 		/// </summary>

@@ -79,7 +79,6 @@ namespace UnityEngine {
 
 	public class Collision {
 		public GameObject gameObject { get; internal set; }
-		public Collider collider { get; internal set; }
 	}
 
 	public static class Physics {
@@ -162,7 +161,7 @@ namespace UnityEngine {
 
 		private static void Collide(Collider self, Collider other) {
 			if (Live(self, other)) {
-				Engine.SendToObject(BodyObject(self), "OnCollisionEnter", new Collision { gameObject = BodyObject(other), collider = other });
+				Engine.SendToObject(BodyObject(self), "OnCollisionEnter", new Collision { gameObject = BodyObject(other) });
 			}
 		}
 

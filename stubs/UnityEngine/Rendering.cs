@@ -70,7 +70,6 @@ namespace UnityEngine {
 		public Material(Material source) { colors = new Dictionary<string, Color>(source.colors); }
 
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var color) ? color : Color.white; }
 	}
 
 	public class Renderer : Component {
@@ -228,7 +227,6 @@ namespace UnityEngine {
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 
 		/// <summary>Prints "sound" and the clip's name.</summary>
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) {
