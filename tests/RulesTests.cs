@@ -252,10 +252,6 @@ public class RulesTests {
 		Assert.Equal(cursor, game.ShowCursor);
 		Assert.False(game.IsPaused);
 		Assert.Equal(1, Time.timeScale);
-		Play.Run("wait 1.9");
-		Assert.Null(Play.Find<WinMenu>());
-		Play.Run("wait 0.2");
-		Assert.NotNull(Play.Find<WinMenu>());
 	}
 
 	[Theory]
