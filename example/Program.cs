@@ -104,7 +104,7 @@ public static class Host {
 		Console.WriteLine("  camera field of view {0:F0}", camera.fieldOfView);
 		foreach (var gameObject in Engine.GameObjects.Where(o => o.activeInHierarchy)) {
 			var renderer = gameObject.GetComponent<Renderer>();
-			if (renderer != null && renderer.enabled && camera != null) {
+			if (renderer != null && renderer.enabled) {
 				var point = camera.WorldToScreenPoint(gameObject.transform.position);
 				Console.WriteLine("  object {0} at ({1:F0}, {2:F0}) depth {3:F1}, world {4}, turned {5}", gameObject.name, point.x, point.y, point.z,
 					gameObject.transform.position, gameObject.transform.eulerAngles);
