@@ -94,7 +94,7 @@ public static class Host {
 		return true;
 	}
 
-	/// <summary>Prints the last frame's GUI, the visible objects, the audio sources and the cursor.</summary>
+	/// <summary>Prints the last frame's GUI, the visible objects and particle systems, the audio sources and the cursor.</summary>
 	public static void Show() {
 		Console.WriteLine("screen at {0:F1} s, level {1}", Time.time, Application.loadedLevelName);
 		foreach (var draw in GUI.Drawn) {
@@ -104,7 +104,7 @@ public static class Host {
 		Console.WriteLine("  camera field of view {0:F0}", camera.fieldOfView);
 		foreach (var gameObject in Engine.GameObjects.Where(o => o.activeInHierarchy)) {
 			var renderer = gameObject.GetComponent<Renderer>();
-			if (renderer != null && renderer.enabled) {
+			if (renderer != null && renderer.enabled || gameObject.GetComponent<ParticleSystem>() != null) {
 				var point = camera.WorldToScreenPoint(gameObject.transform.position);
 				Console.WriteLine("  object {0} at ({1:F0}, {2:F0}) depth {3:F1}, world {4}, turned {5}", gameObject.name, point.x, point.y, point.z,
 					gameObject.transform.position, gameObject.transform.eulerAngles);

@@ -94,7 +94,7 @@ public static class Scenes {
 		var grab = Prefab("GrabCollider", prefabs.transform, typeof(TriggerContainer), typeof(Rigidbody));
 		Trigger(grab, 2f);
 		Set(Make("LeapControl").AddComponent<LeapControl>(), "mainFingerIndicatorPrefab", finger, "grabColliderPrefab", grab,
-			"lightningPrefab", lightning, "pushZombies", true, "pushVillagers", true);
+			"lightningPrefab", lightning, "pushZombies", true, "pushVillagers", true, "pushMagnitudeMultiplier", 2f);
 
 		Set(Make("Screenshot").AddComponent<ScreenshotUtility>(), "key", ScreenshotKey);
 	}

@@ -97,11 +97,11 @@ public class LeapGrabEvent : EventArgs {
 	public LeapGrabEvent(Frame frame, PointableList pointables, GrabState state, 
 	                     Pointable firstPointable, Pointable secondPointable) {
 		this.frame = frame;
+		this.state = state;
 
-		// With an empty list, every property except frame keeps its default value, including state
-		// and centerPosition.
+		// With an empty list, every property except frame and state keeps its default value,
+		// including centerPosition.
 		if (!pointables.Empty) {
-			this.state = state;
 			this.firstPointable = firstPointable;
 			this.secondPointable = secondPointable;
 

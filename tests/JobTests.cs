@@ -295,8 +295,8 @@ public class JobTests {
 
 		Play.Run("wait 1.1");
 		var pushable = ZombieAt(Front(10)).GetComponent<PushableEntity>();
-		Play.Run("finger 1 " + Play.HandOf(Front(10.6f)) + " 100 0 0", "wait 0.1");
-		Assert.True(pushable.PushStrength > 0);
+		Play.Run("finger 1 " + Play.HandOf(Front(10.6f)) + " 2000 0 0", "wait 0.1");
+		Assert.True(pushable.PushStrength > 50);
 		Assert.True(Play.Sounded("zombiePushed"));
 
 		Play.Run("lift", "wait 0.1", "finger 1 " + Play.HandOf(Front(10.2f)), "wait 0.1");

@@ -74,6 +74,23 @@ public class RulesTests {
 	}
 
 	[Fact]
+	public void GrabIsCancelledWhenTheWholeHandLeaves() {
+		Play.Load("Game");
+		Play.Run("wait 5.1");
+		var asteroid = Play.Find<DragDropEntity>();
+		var front = new Vector3(0, 0, -20);
+		asteroid.MoveTo(front);
+		Play.Run("finger 1 " + Play.HandOf(front - new Vector3(0.75f, 0, 0)), "finger 2 " + Play.HandOf(front + new Vector3(0.75f, 0, 0)), "wait 0.1");
+		Assert.True(asteroid.IsGrabbed);
+		Play.Run("lift", "wait 0.1");
+		Assert.False(asteroid.IsGrabbed);
+		Assert.True(Play.Sounded("asteroidCancelled"));
+		var released = asteroid.transform.position;
+		Play.Run("wait 0.5");
+		Assert.True(Vector3.Distance(released, asteroid.transform.position) > 1);
+	}
+
+	[Fact]
 	public void TheFirstReportedFingerIsFollowedThenTheLeftmost() {
 		Play.Load("Game");
 		var mains = new List<int>();
