@@ -45,7 +45,7 @@ public class EarthControl : MonoBehaviour {
 		listener.swipeEventHandler += new LeapSwipeGestureEventHandler(receiveSwipeEvent);
 		listener.screenTapEventHandler += new LeapScreenTapGestureEventHandler(receiveScreenTabEvent);
 
-		rotationY = earthTransform.rotation.y;
+		rotationY = earthTransform.rotation.eulerAngles.y;
 	}
 
 	void Update () {
@@ -129,6 +129,10 @@ public class EarthControl : MonoBehaviour {
 	void OnApplicationQuit() {
 		if (leap != null)
 			leap.RemoveListener (listener);
+	}
+
+	void OnDestroy() {
+		OnApplicationQuit();
 	}
 
 }

@@ -3,8 +3,8 @@
  * ids that LeapInputWrapper reports through OnPointableFound, and raises a pointable event for it.
  * It also runs a two-finger grab state machine whose grabbed flag and pair of ids persist between
  * frames. It then converts every gesture in the frame into a circle, key-tap, screen-tap or swipe
- * event. OnFrame and OnPointableFound both lock pointableList, so the list cannot change during a
- * frame.
+ * event. OnFrame, OnPointableFound and OnPointableLost all lock pointableList, so the list cannot
+ * change during a frame.
  */
 using System;
 using Leap;
@@ -110,10 +110,11 @@ public class LeapListener : Listener {
 				int currentFingerId = pointableList[0];
 				Pointable mainPointable = FindById(curFrame.Pointables, currentFingerId);
 
-				// When the followed pointable has left the frame, the leftmost pointable's id goes
+				// When the followed pointable has left the frame, the leftmost pointable's id moves
 				// to the front. That pointable is followed from now on, and older ids stay behind
 				// it.
 				if(mainPointable == null){
+					pointableList.Remove(curFrame.Pointables.Leftmost.Id);
 					pointableList.Insert(0, curFrame.Pointables.Leftmost.Id);
 					mainPointable = curFrame.Pointables.Leftmost;
 				}
@@ -219,9 +220,9 @@ public class LeapListener : Listener {
 						CircleGesture circleGesture = new CircleGesture(gesture);
 						string clockwiseness;
 						bool clockwise;
-						// The circle counts as clockwise when the finger points within 45 degrees
-						// (PI/4 radians) of the circle's normal.
-						if (circleGesture.Pointable.Direction.AngleTo(circleGesture.Normal) <= Math.PI/4) {
+						// The circle counts as clockwise when the finger points within 90 degrees
+						// (PI/2 radians) of the circle's normal.
+						if (circleGesture.Pointable.Direction.AngleTo(circleGesture.Normal) <= Math.PI/2) {
 							clockwiseness = "clockwise";
 							clockwise = true;
 						} else {
@@ -314,6 +315,10 @@ public class LeapListener : Listener {
 		}
 	}
 
-	private void OnPointableLost(int lostID) {}
+	private void OnPointableLost(int lostID) {
+		lock (pointableList) {
+			pointableList.Remove(lostID);
+		}
+	}
 
 }

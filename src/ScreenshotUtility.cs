@@ -40,6 +40,7 @@ public class ScreenshotUtility : MonoBehaviour
             RenderTexture.active = null; 
             Destroy(rt);
             byte[] bytes = screenshot.EncodeToPNG();
+            Destroy(screenshot);
             string fileName = ScreenShotName(resWidth, resHeight);
             System.IO.File.WriteAllBytes(fileName, bytes);
             Debug.Log(string.Format("Took screenshot to: {0}", fileName));

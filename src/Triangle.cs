@@ -16,12 +16,9 @@ public class Triangle : MonoBehaviour
 
 	void OnDisable()
 	{
-		if (Application.isEditor)
-		{
-			GetComponent<MeshFilter>().mesh = null;
-			// The mesh is flagged hidden and not saved, so it is destroyed explicitly here.
-			DestroyImmediate(mesh);
-		}
+		GetComponent<MeshFilter>().mesh = null;
+		// The mesh is flagged hidden and not saved, so it is destroyed explicitly here.
+		DestroyImmediate(mesh);
 	}
 
 	void Reset()
@@ -44,6 +41,8 @@ public class Triangle : MonoBehaviour
 
 	public void UpdateMesh()
 	{
+		// The previous mesh is hidden and not saved too, so it goes before a new one is made.
+		DestroyImmediate(mesh);
 		mesh = new Mesh();
 		mesh.name = "Generated Triangle Mesh";
 		mesh.hideFlags = HideFlags.HideAndDontSave;
@@ -56,9 +55,8 @@ public class Triangle : MonoBehaviour
 		for (int i = 0; i < vertices.Length; i++)
 		{
 			colors[i] = Color.white;
-			// Every vertex gets the same normal: the serialized normal converted with
-			// TransformDirection.
-			normals[i] = transform.TransformDirection(normal);
+			// Every vertex gets the same normal: the serialized normal, in the mesh's local space.
+			normals[i] = normal;
 		}
 
 		Vector3 Value = new Vector3();

@@ -130,6 +130,9 @@ public class Villager : MonoBehaviour
 		this.sphericalPosition.DirectionAngleGrad += 180;
 
 		this.speed = game.Settings.VillagerPanicSpeed;
+		// Panic lasts until just past the next check, which renews it while the zombie stays in
+		// range.
+		this.panicCountdown = this.zombieCheckDelay + Time.deltaTime;
 
 		if (shriekDelayCountdown <= 0)
 		{

@@ -83,6 +83,17 @@ public class JobTests {
 		Play.Run("wait 0.6");
 		Assert.True(Play.Sounded("humanSpotsZombie"));
 		Assert.True(HeadingOff(villager, zombie.transform.position) > 135);
+
+		// While a zombie stays close behind, the villager keeps running at panic speed (3 degrees a
+		// second, a walk is at most 2), past its next direction change.
+		zombie.GetComponent<Zombie>().enabled = false;
+		for (int frame = 0; frame < 123; frame++) {
+			zombie.SetTransform(villager.GetComponent<SphericalPosition>());
+			zombie.MoveInDirection(-15);
+			var before = villager.transform.position;
+			Host.Frame();
+			Assert.True((villager.transform.position - before).magnitude > 0.015f, "frame " + frame);
+		}
 	}
 
 	[Fact]

@@ -293,6 +293,12 @@ public class RulesTests {
 		Play.Run("circle 3 1.8 20 1 ccw", "wait 0.1");
 		Assert.False(Play.Game.IsPaused);
 		Assert.Equal(1, Time.timeScale);
+		// Clockwise still, with the finger 60 degrees off the circle's normal.
+		var finger = new Pointable(4, new Leap.Vector(), new Leap.Vector(), new Leap.Vector(0, 0, -1));
+		Device.QueueGesture(new Gesture(4, Gesture.GestureType.TYPECIRCLE, Gesture.GestureState.STATEUPDATE, finger, 1, 1.8f, 20,
+			new Leap.Vector(0.866f, 0, -0.5f)));
+		Play.Run("wait 0.1");
+		Assert.True(Play.Game.IsPaused);
 	}
 
 	/// <summary>A zombie that stands still at the planet's front, where the finger reaches it.</summary>

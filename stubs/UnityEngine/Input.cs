@@ -74,7 +74,6 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
-		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
 		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
 		public static string loadedLevelName { get; internal set; }
