@@ -78,7 +78,7 @@ public class EarthControl : MonoBehaviour {
 				invalidateState();
 			} else if (currentState == Gesture.GestureState.STATESTOP && currentGesture.GetType () == typeof(ScreenTapGesture)) {
 				Debug.Log("ScreenTAB");
-				doZoom((byte)0);
+				doZoom(0);
 				invalidateState();
 			}
 		}
@@ -89,8 +89,8 @@ public class EarthControl : MonoBehaviour {
 		switch (zoomDirection) {
 			// The bound is tested before the step is applied. From the reset value of 32, repeated
 			// taps give 27, 22, 17 and then 12.
-			case (byte)0: if(mainCamera.fieldOfView > zoomInMax) { mainCamera.fieldOfView = mainCamera.fieldOfView - zoomStep; } break;
-			case (byte)1: if(mainCamera.fieldOfView < zoomOutMax) { mainCamera.fieldOfView = mainCamera.fieldOfView + zoomStep; } break;
+			case 0: if(mainCamera.fieldOfView > zoomInMax) { mainCamera.fieldOfView = mainCamera.fieldOfView - zoomStep; } break;
+			case 1: if(mainCamera.fieldOfView < zoomOutMax) { mainCamera.fieldOfView = mainCamera.fieldOfView + zoomStep; } break;
 		}
 	}
 

@@ -21,8 +21,8 @@ public class MainMenu : MonoBehaviour
 
 	void Start()
 	{
-		float xRatio = Screen.width / (float)1920;
-		float yRatio = Screen.height / (float)1080;
+		float xRatio = Screen.width / 1920f;
+		float yRatio = Screen.height / 1080f;
 		int btnID = 0;
 
 		float interval = 0.13f;

@@ -15,8 +15,8 @@ public class WinMenu : MonoBehaviour
 
 	void Start()
 	{
-		float xRatio = Screen.width / (float)1920;
-		float yRatio = Screen.height / (float)1080;
+		float xRatio = Screen.width / 1920f;
+		float yRatio = Screen.height / 1080f;
 
 		startBtnLocation = new Rect(Screen.width * 0.5f - RestartBtnSelectedTex.width * 0.5f * xRatio, 
 			Screen.height * 0.65f - RestartBtnSelectedTex.height * 0.5f * yRatio, 
