@@ -118,6 +118,6 @@ public class Graveyard : MonoBehaviour
 		// Destroy takes effect at the end of the frame, so the transform can still be read here to
 		// place the effect.
 		Destroy(this.gameObject);
-		var fxClone = Instantiate(this.destroyEffectPrefab, this.transform.position, this.transform.rotation);
+		Instantiate(this.destroyEffectPrefab, this.transform.position, this.transform.rotation);
 	}
 }

@@ -314,7 +314,7 @@ public class LeapControl : MonoBehaviour {
 				Quaternion rot = Quaternion.FromToRotation(lastTouchOffsetFromPlanetCenter, currentTouchOffsetFromPlanetCenter);
 				// The rotation is applied twice, so the planet turns double the angle swept by the
 				// finger: a 5° sweep around the center turns it 10°.
-				planet.transform.rotation = rot * (rot * (planet.transform.rotation));
+				planet.transform.rotation = rot * (rot * planet.transform.rotation);
 				
 				// move sound
 				float distanceMoved = MathHelper.DistanceOnSphere(planet.Center, planet.Radius, planetLastTouchedAt, newTouchedAt); 
