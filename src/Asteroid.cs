@@ -93,8 +93,8 @@ public class Asteroid : MonoBehaviour {
 		var newLayer = gameObject.layer + 1;
 		directionTowardsPlanet = (planet.transform.position - transform.position).normalized;
 		gameObject.layer = newLayer;
-		foreach (Transform draggedGameObjects in GetComponentInChildren<Transform>()) {
-			draggedGameObjects.gameObject.layer = newLayer;
+		foreach (Transform child in GetComponentInChildren<Transform>()) {
+			child.gameObject.layer = newLayer;
 		}
 
 		game.Sfx.PlayAsteroidDropped();

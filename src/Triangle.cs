@@ -59,9 +59,8 @@ public class Triangle : MonoBehaviour
 			normals[i] = normal;
 		}
 
-		Vector3 Value = new Vector3();
-		Value = points.Aggregate(Value, (current, point) => current + point) / points.Length;
-		vertices[0] = Value;
+		Vector3 centroid = points.Aggregate(new Vector3(), (current, point) => current + point) / points.Length;
+		vertices[0] = centroid;
 
 		// The first slot of each index triple stays 0, the centroid. Example with three points:
 		// 0,1,2, 0,2,3, 0,3,4. The line after the loop then changes the final index to 1, closing
