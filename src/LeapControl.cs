@@ -110,7 +110,7 @@ public class LeapControl : MonoBehaviour {
 		leapEventSource.leapPointableEventHandler += OnLeapPointable;
 		leapEventSource.leapGrapEventHandler += OnLeapGrab;
 		leapEventSource.noFingersFoundEventHandler += OnNoFingersFound;
-		leapEventSource.screenTapEventHandler += ScreenTapGesture;
+		leapEventSource.screenTapEventHandler += OnScreenTapGesture;
 		leapEventSource.swipeEventHandler += OnSwipeGestureEvent;
 		leapEventSource.circleEventHandler += OnCircleGestureEvent;
 		
@@ -126,7 +126,7 @@ public class LeapControl : MonoBehaviour {
 			leapEventSource.leapPointableEventHandler -= OnLeapPointable;
 			leapEventSource.leapGrapEventHandler -= OnLeapGrab;
 			leapEventSource.noFingersFoundEventHandler -= OnNoFingersFound;
-			leapEventSource.screenTapEventHandler -= ScreenTapGesture;
+			leapEventSource.screenTapEventHandler -= OnScreenTapGesture;
 			leapEventSource.swipeEventHandler -= OnSwipeGestureEvent;
 			leapEventSource.circleEventHandler -= OnCircleGestureEvent;
 			
@@ -186,7 +186,7 @@ public class LeapControl : MonoBehaviour {
 		mainFingerIndicator.gameObject.SetActive(false);
 	}
 	
-	void ScreenTapGesture(object sender, ScreenTapGestureEvent leapEvent) {
+	void OnScreenTapGesture(object sender, ScreenTapGestureEvent leapEvent) {
 	}
 	
 	void OnSwipeGestureEvent(object sender, SwipeGestureEvent leapEvent) {
